@@ -20,9 +20,9 @@ namespace DAO
             string line;
             StreamReader sr = null;
 
-            // The ID is the file name after the last backslash, cut at its first dot. A name with
+            // The ID is the file name without its folder, cut at its first dot. A name with
             // no dot makes IndexOf return -1 and Remove throw.
-            rd.ID = fileName.Substring(fileName.LastIndexOf('\\') + 1);
+            rd.ID = Path.GetFileName(fileName);
             rd.ID = rd.ID.Remove(rd.ID.IndexOf('.'));
 
             try
@@ -99,7 +99,7 @@ namespace DAO
                 string line;
                 string symbol;
 
-                symbol = ifName.Substring(ifName.LastIndexOf('\\') + 1);
+                symbol = Path.GetFileName(ifName);
                 // Only a lowercase ".csv" is removed here, unlike LoadData, which cuts at the
                 // first dot; the two can disagree on the name.
                 symbol = symbol.Replace(".csv", "");
@@ -404,10 +404,9 @@ namespace DAO
                         line += indicators;
                         sw.WriteLine(line);
 
-                        // The bound uses a fixed 5 while the date and actual-close columns use
-                        // numDaysPredict; a numDaysPredict above 5 indexes past the end near the
-                        // last rows.
-                        for (int i = 20; i < (rd.RawRecords.Count - 5); i++)
+                        // The bound keeps both the fixed 5-day target and the date and
+                        // actual-close columns at i + numDaysPredict inside the list.
+                        for (int i = 20; i < (rd.RawRecords.Count - Math.Max(5, numDaysPredict)); i++)
                         {
                             line = rd.RawRecords[i + numDaysPredict].Date.ToShortDateString() + "," + rd.RawRecords[i].ClosePrice + ","
                                 + rd.RawRecords[i + numDaysPredict].ClosePrice + "," + indicators;
