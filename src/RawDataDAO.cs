@@ -92,10 +92,11 @@ namespace DAO
         public void ProcessRawData(string ifName, string ofName, int type, int numDaysBefore, int numDaysPredict)
         {
             RawDataDTO rd = LoadData(ifName);
+            StreamWriter sw = null;
 
             try
             {
-                StreamWriter sw = new StreamWriter(ofName);
+                sw = new StreamWriter(ofName);
                 string line;
                 string symbol;
 
@@ -106,12 +107,12 @@ namespace DAO
 
                 sw.WriteLine(symbol);
 
-                // Number of data rows the header promises: one per window that has numDaysBefore
-                // days of history and a target numDaysPredict days later. Example: 100 records, 10
-                // before, 5 ahead gives 100 - 10 - 5 + 1 = 86. Only the loops that start at
-                // numDaysBefore - 1 write exactly this many rows; the indicator layouts start at
-                // 8, 20 or 21 and write a different count.
-                int size = rd.RawRecords.Count - numDaysBefore - numDaysPredict + 1;
+                // Number of data rows the header promises: one per day from the layout's first row
+                // to the last that has a target numDaysPredict days later. The first row is
+                // numDaysBefore - 1, or 8, 20 or 21 for the indicator layouts. Example: 100
+                // records, 10 before, 5 ahead gives 100 - 9 - 5 = 86.
+                int first = (type == 3) ? 8 : (type == 8) ? 20 : (type == 6 || type == 12) ? 21 : numDaysBefore - 1;
+                int size = rd.RawRecords.Count - first - numDaysPredict;
                 line = size.ToString();
                 sw.WriteLine(line);
 
@@ -404,9 +405,7 @@ namespace DAO
                         line += indicators;
                         sw.WriteLine(line);
 
-                        // The bound keeps both the fixed 5-day target and the date and
-                        // actual-close columns at i + numDaysPredict inside the list.
-                        for (int i = 20; i < (rd.RawRecords.Count - Math.Max(5, numDaysPredict)); i++)
+                        for (int i = 20; i < (rd.RawRecords.Count - numDaysPredict); i++)
                         {
                             line = rd.RawRecords[i + numDaysPredict].Date.ToShortDateString() + "," + rd.RawRecords[i].ClosePrice + ","
                                 + rd.RawRecords[i + numDaysPredict].ClosePrice + "," + indicators;
@@ -425,8 +424,7 @@ namespace DAO
                             double ema15 = close[i] - IndicatorsDAO.CalculateEMA(close, i, 15);
                             line = line.Replace("[EMA15]", ema15.ToString());
 
-                            // The target is a fixed 5-day-ahead ROC, whatever numDaysPredict is.
-                            double output = IndicatorsDAO.CalculateROC(close, i, 5);
+                            double output = IndicatorsDAO.CalculateROC(close, i, numDaysPredict);
                             line = line.Replace("[Output]", output.ToString());
 
                             sw.WriteLine(line);
@@ -460,14 +458,17 @@ namespace DAO
                         }
                         break;
                 }
-
-                // The writer is closed only on success; an exception thrown in the switch leaves
-                // the file open until collection.
-                sw.Close();
             }
             catch (Exception ex)
             {
                 throw ex;
+            }
+            finally
+            {
+                if (sw != null)
+                {
+                    sw.Close();
+                }
             }
         }
     }

@@ -107,7 +107,7 @@ namespace BackEnd.Tests
         {
             string[] lines = Process(3, 5, 2);
 
-            AssertFile(lines, 24, "ROC-1,ROC-2,ROC-3,ROC-5,ROC-8,ClosePrice+2", 20);
+            AssertFile(lines, 20, "ROC-1,ROC-2,ROC-3,ROC-5,ROC-8,ClosePrice+2", 20);
             Assert.Equal(1.0 / 107 * 100, Value(lines, 0, "ROC-1"), 9);
             Assert.Equal(8, Value(lines, 0, "ROC-8"), 9);
             Assert.Equal(110, Value(lines, 0, "ClosePrice+2"));
@@ -129,7 +129,7 @@ namespace BackEnd.Tests
         {
             string[] lines = Process(6, 5, 2);
 
-            AssertFile(lines, 24, "[Close],[BB-Mid],[BB-Upper],[BB-Lower],[EMA5],[MACD12_26_9],[SignalLine12_26_9],[RSI7],[RSI14],[RSI21],[MFI7],[MFI14],[MFI21],"
+            AssertFile(lines, 7, "[Close],[BB-Mid],[BB-Upper],[BB-Lower],[EMA5],[MACD12_26_9],[SignalLine12_26_9],[RSI7],[RSI14],[RSI21],[MFI7],[MFI14],[MFI21],"
                 + "[AroonUp7],[AroonUp14],[AroonUp21],[AroonDown7],[AroonDown14],[AroonDown21],[William7],[William14],[William21],"
                 + "[ROC-1],[ROC-2],[ROC-3],[ROC-4],[ROC-5],[ROC-10],[ROC-15],[ROC-20],[Output]", 7);
             Assert.Equal(121, Value(lines, 0, "[Close]"));
@@ -147,12 +147,12 @@ namespace BackEnd.Tests
         {
             string[] lines = Process(8, 5, 7);
 
-            AssertFile(lines, 19, "[ROC-5],[ROC-10],[ROC-15],[ROC-20],[EMA15],[Output]", 3);
+            AssertFile(lines, 3, "[ROC-5],[ROC-10],[ROC-15],[ROC-20],[EMA15],[Output]", 3);
             Assert.Equal(129, Value(lines, 2, "ActualClosePrice"));
             Assert.Equal(20, Value(lines, 0, "[ROC-20]"), 9);
             // With smoothing 1/8 the 15-day EMA of 100 + t lags the close by 7 * (1 - 0.875^t).
             Assert.Equal(7 * (1 - Math.Pow(0.875, 20)), Value(lines, 0, "[EMA15]"), 9);
-            Assert.Equal(5.0 / 120 * 100, Value(lines, 0, "[Output]"), 9);
+            Assert.Equal(7.0 / 120 * 100, Value(lines, 0, "[Output]"), 9);
         }
 
         [Fact]
@@ -171,7 +171,7 @@ namespace BackEnd.Tests
         {
             string[] lines = Process(12, 5, 2);
 
-            AssertFile(lines, 24, "[Close],[BB-Mid],[BB-Upper],[BB-Lower],[EMA5],[MACD12_26_9],[SignalLine12_26_9],[RSI7],[RSI14],[RSI21],[MFI7],[MFI14],[MFI21],"
+            AssertFile(lines, 7, "[Close],[BB-Mid],[BB-Upper],[BB-Lower],[EMA5],[MACD12_26_9],[SignalLine12_26_9],[RSI7],[RSI14],[RSI21],[MFI7],[MFI14],[MFI21],"
                 + "[ROC-1],[ROC-2],[ROC-3],[ROC-4],[ROC-5],[ROC-10],[ROC-15],[ROC-20],[Output]", 7);
             Assert.Equal(100, Value(lines, 0, "[MFI21]"));
             Assert.Equal(1.0 / 120 * 100, Value(lines, 0, "[ROC-1]"), 9);
