@@ -231,13 +231,13 @@ namespace DAO
                                 + rd.RawRecords[i + numDaysPredict].ClosePrice + ",";
                             for (int j = 1; j < numDaysBefore; j++)
                             {
-                                double output = IndicatorsDAO.CalculateROC(close, i, -j);
+                                double roc = IndicatorsDAO.CalculateROC(close, i, -j);
 
-                                line += output + ",";
+                                line += roc + ",";
                             }
-                            double output2 = IndicatorsDAO.CalculateROC(close, i, numDaysPredict);
+                            double output = IndicatorsDAO.CalculateROC(close, i, numDaysPredict);
 
-                            line += output2;
+                            line += output;
 
                             sw.WriteLine(line);
                         }
@@ -447,12 +447,12 @@ namespace DAO
                                 + rd.RawRecords[i + numDaysPredict].ClosePrice + ",";
                             for (int j = numDaysPredict; j < numDaysBefore; j += numDaysPredict)
                             {
-                                double output = IndicatorsDAO.CalculateROC(close, i, -j);
-                                line += output + ",";
+                                double roc = IndicatorsDAO.CalculateROC(close, i, -j);
+                                line += roc + ",";
                             }
-                            double output2 = IndicatorsDAO.CalculateROC(close, i, numDaysPredict);
+                            double output = IndicatorsDAO.CalculateROC(close, i, numDaysPredict);
 
-                            line += output2;
+                            line += output;
 
                             sw.WriteLine(line);
                         }
